@@ -1,0 +1,8 @@
+namespace Cyvatra.Libraries.CSharp.DisplaySchema
+{
+    public enum Visibility
+    {
+        Always = 1,
+        OnDemand,
+    }
+}

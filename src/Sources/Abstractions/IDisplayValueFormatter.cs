@@ -1,0 +1,7 @@
+namespace Cyvatra.Libraries.CSharp.DisplaySchema.Abstractions
+{
+    public interface IDisplayValueFormatter<T>
+    {
+        object Prepare(T value);
+    }
+}

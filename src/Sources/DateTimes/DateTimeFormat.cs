@@ -1,0 +1,7 @@
+namespace Cyvatra.Libraries.CSharp.DisplaySchema.DateTimes
+{
+    public enum DateTimeFormat
+    {
+        Timestamp,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cyvatra.Libraries.CSharp.DisplaySchema.Strings
+{
+    public enum StringFormat
+    {
+        Trimmed,
+        TrimmedStart,
+        TrimmedEnd,
+    }
+}

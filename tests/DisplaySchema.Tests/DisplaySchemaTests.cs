@@ -163,6 +163,15 @@ namespace Cyvatra.Libraries.CSharp.DisplaySchema.Tests
         }
 
         [Fact]
+        public void FormatterThatFindsNoValueGivesNull()
+        {
+            var book = new Book { Genre = (Genre)99 };
+
+            Assert.Equal("{\"value\":99,\"name\":null,\"description\":null,\"member\":null}",
+                Json(_formats.JsonBuild(book, new[] { "value", "name", "description", "member" })));
+        }
+
+        [Fact]
         public void RequestParametersPickTheFields()
         {
             var parameters = new DisplayPropertiesParameters

@@ -46,7 +46,7 @@ namespace Cyvatra.Libraries.CSharp.DisplaySchema.Bindings
                 forToken = _formatter.Prepare(value);
             }
 
-            return JToken.FromObject(forToken);
+            return null == forToken ? null : JToken.FromObject(forToken);
         }
     }
 }

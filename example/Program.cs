@@ -81,15 +81,9 @@ namespace Example
         }
 
         [HttpGet("{id}")]
-        public ActionResult<JToken> Get(int id, [FromQuery] DisplayPropertiesParameters parameters)
+        public JToken Get(int id, [FromQuery] DisplayPropertiesParameters parameters)
         {
-            var book = _books.FirstOrDefault(b => b.Id == id);
-
-            if (null == book)
-            {
-                return NotFound();
-            }
-
+            var book = _books.Single(b => b.Id == id);
             return _schema.JsonBuild(book, parameters);
         }
     }

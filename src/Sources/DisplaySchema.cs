@@ -26,9 +26,9 @@ namespace Cyvatra.Libraries.CSharp.DisplaySchema
         public void Add<TParent>(DisplaySchema<TParent> parent)
         {
             var nestedType = typeof(T);
-            var parenType = typeof(TParent);
+            var parentType = typeof(TParent);
 
-            if (!nestedType.IsSubclassOf(parenType) && nestedType != parenType)
+            if (!nestedType.IsSubclassOf(parentType) && nestedType != parentType)
             {
                 throw new ArgumentException(nameof(parent));
             }
@@ -141,14 +141,14 @@ namespace Cyvatra.Libraries.CSharp.DisplaySchema
             }
             
             var collectedProperties = properties.ToHashSet();
-            var handlingProperties = properties
+            var compositePrefixes = properties
                 .Where(p => p.Contains("."))
                 .Select(p => p.Split("."))
                 .Select(s => s.First());
             
-            foreach (var hp in handlingProperties)
+            foreach (var compositePrefix in compositePrefixes)
             {
-                collectedProperties.Add(hp);
+                collectedProperties.Add(compositePrefix);
             }
 
             return collectedProperties;

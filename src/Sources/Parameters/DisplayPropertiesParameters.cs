@@ -20,8 +20,8 @@ namespace Cyvatra.Libraries.CSharp.DisplaySchema.Parameters
 
             if (!string.IsNullOrWhiteSpace(CompoundProperties))
             {
-                var pt = CompoundProperties.Split(',', StringSplitOptions.RemoveEmptyEntries);
-                result.AddRange(pt);
+                var splitProperties = CompoundProperties.Split(',', StringSplitOptions.RemoveEmptyEntries);
+                result.AddRange(splitProperties);
             }
 
             return result.Where(e => !string.IsNullOrWhiteSpace(e));
